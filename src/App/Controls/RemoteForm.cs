@@ -1201,6 +1201,7 @@ namespace App.Controls
             toolBar.Buttons.Add(buttonAlphabet);
             toolBar.Buttons.Add(buttonHidden);
             toolBar.ImageList = toolBarImages;
+            toolBar.Dock = DockStyle.Bottom;
             toolBar.ButtonClick += new ToolBarButtonClickEventHandler(ToolBar_ButtonClick);
             buttonDisconnected.ImageIndex = 6;
             buttonConnected.ImageIndex = 5;
@@ -1403,7 +1404,7 @@ namespace App.Controls
             menuItemAddMusic.Click += new EventHandler(AddMusic_Click);
             menuItemNowPlaying.Text = "Now Playing...";
             menuItemNowPlaying.Click += new EventHandler(NowPlaying_Click);
-            this.ClientSize = new System.Drawing.Size(234, 265);
+            this.ClientSize = new System.Drawing.Size(240, 298);
 
             progressBar.Bounds = new Rectangle(16, 214, 200, 10);
             progressBar.Minimum = 0;
@@ -1636,6 +1637,12 @@ namespace App.Controls
             Application.Run(new RemoteForm());
         }
 
+        [STAThread]
+        private static void Main()
+        {
+            RunApplication();
+        }
+
         private void CheckNag(int count)
         {
             if (registrationState != System.Text.Encoding.ASCII.GetString(registeredMarker, 0, registeredMarker.Length) && (count != 0) && ((count % 2) == 0))
@@ -1811,7 +1818,7 @@ namespace App.Controls
 
                 SetStatus("beginloadData");
                 debugTextBox.Text = debugTextBox.Text + "Begin LTD" + Convert.ToString(DateTime.Now) + "\r\n";
-                libraryReader = new XmlTextReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + docname);
+                libraryReader = new XmlTextReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + docname);
                 libraryReader.XmlResolver = null;
 
                 libraryTree.BeginUpdate();
@@ -1884,7 +1891,7 @@ namespace App.Controls
                 libraryTree.AfterSelect -= new TreeViewEventHandler(LibraryTree_AfterSelect);
                 SetStatus("beginloadDataVideo");
                 debugTextBox.Text = debugTextBox.Text + "Begin LTD" + Convert.ToString(DateTime.Now) + "\r\n";
-                libraryReader = new XmlTextReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + docname);
+                libraryReader = new XmlTextReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + docname);
                 libraryReader.XmlResolver = null;
 
                 libraryTree.BeginUpdate();
@@ -1960,7 +1967,7 @@ namespace App.Controls
                 libraryTree.AfterSelect -= new TreeViewEventHandler(LibraryTree_AfterSelect);
                 SetStatus("beginloadDataRadio");
                 debugTextBox.Text = debugTextBox.Text + "Begin LTD" + Convert.ToString(DateTime.Now) + "\r\n";
-                libraryReader = new XmlTextReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + docname);
+                libraryReader = new XmlTextReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + docname);
                 libraryReader.XmlResolver = null;
 
                 libraryTree.BeginUpdate();
@@ -2296,7 +2303,7 @@ namespace App.Controls
                 }
 
 
-                FileInfo musicFile = new FileInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\music.xml");
+                FileInfo musicFile = new FileInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\music.xml");
                 if (musicFile.Exists)
                 {
                     if (enableLoad)
@@ -3362,7 +3369,7 @@ namespace App.Controls
             try
             {
                 bool sent = false;
-                StreamReader reader = new StreamReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\ZeramaLog.txt");
+                StreamReader reader = new StreamReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\ZeramaLog.txt");
                 while (reader.Peek() >= 0)
                 {
                     SendCommand("log@" + reader.ReadLine() + "\r");
@@ -3371,7 +3378,7 @@ namespace App.Controls
                 reader.Close();
                 if (sent)
                 {
-                    File.Delete(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\ZeramaLog.txt");
+                    File.Delete(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\ZeramaLog.txt");
                 }
             }
             catch (FileNotFoundException)

@@ -79,7 +79,7 @@ namespace App.Controls
             {
                 // The file is looked up in the folder of the running assembly, and the same path
                 // is built in Save, so the two must change together.
-                fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\Tortavo.xml", FileMode.Open);
+                fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Tortavo.xml", FileMode.Open);
                 ds = new DataSet("Config");
                 r = new XmlTextReader(fs);
                 // With no resolver the reader does not fetch any external entity or DTD named in
@@ -194,7 +194,7 @@ namespace App.Controls
             {
                 // FileMode.Create truncates an existing file, so a failure part way through can
                 // leave it empty or partial.
-                fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\Tortavo.xml", FileMode.Create);
+                fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Tortavo.xml", FileMode.Create);
                 // The file is written as Unicode; the reader detects the encoding from the byte
                 // order mark.
                 w = new XmlTextWriter(fs, System.Text.Encoding.Unicode);

@@ -333,7 +333,7 @@ namespace App.Controls
                 // resumes them even if reading fails.
                 DataTreeView.BeginUpdate();
 
-                XmlTree_r = new XmlTextReader(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\playlist.xml");
+                XmlTree_r = new XmlTextReader(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\playlist.xml");
                 // A null resolver stops external entities and DTDs from being fetched.
                 XmlTree_r.XmlResolver = null;
 
@@ -379,7 +379,7 @@ namespace App.Controls
             {
                 // Creating the writer truncates the existing file. If the write fails partway, the
                 // file is left incomplete.
-                XmlTree_r = new XmlTextWriter(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\playlist.xml", Encoding.UTF8);
+                XmlTree_r = new XmlTextWriter(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\playlist.xml", Encoding.UTF8);
 
                 int Index = 0;
                 XmlTree_r.WriteStartDocument();

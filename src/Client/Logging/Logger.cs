@@ -17,7 +17,7 @@ namespace Client.Logging
             {
                
 
-                w = File.AppendText(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\TortavoLog.txt");
+                w = File.AppendText(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\TortavoLog.txt");
                 
 
                 WriteLog(logMessage, w);

@@ -486,7 +486,7 @@ namespace Client.Networking
             fileTransfer = true;            
             fileLen = fileSize;
             fName = fileName;
-            MyFile = new System.IO.FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\" +  fName, FileMode.Create, FileAccess.Write, FileShare.None); 
+            MyFile = new System.IO.FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" +  fName, FileMode.Create, FileAccess.Write, FileShare.None); 
             // Asks the server to start streaming the body. fileTransfer is already true, so the
             // reply bytes go to the file.
             Send("sendfile");
@@ -498,7 +498,7 @@ namespace Client.Networking
             fileLen = fileSize;
             // Image downloads always overwrite currIA.jpg, whatever name the server sent.
             fName = "currIA.jpg";
-            MyFile = new System.IO.FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\" + fName, FileMode.Create, FileAccess.Write, FileShare.None);  
+            MyFile = new System.IO.FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + fName, FileMode.Create, FileAccess.Write, FileShare.None);  
             
             Send("sendfile");
 
