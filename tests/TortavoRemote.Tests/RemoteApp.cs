@@ -36,6 +36,37 @@ namespace TortavoRemote.Tests
             return "<Config><Tortavo ServerName=\"" + server + "\" Port=\"" + port + "\" RegCode=\"\" Loop=\"False\" Shuffle=\"False\" Marquee=\"True\" Connect=\"" + connect + "\" /></Config>";
         }
 
+        /// <summary>Starts the media-server stand-in on a free loopback port, with a folder of its own.</summary>
+        public static MediaServer.Server StartServer(out int port)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "mediaserver-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            MediaServer.Server server = new MediaServer.Server(Path.Combine(Dir, "catalogue.xml"), folder);
+            port = server.Start(0);
+            return server;
+        }
+
+        /// <summary>Types the server's address and port on the connect screen and taps Connect.</summary>
+        public void Connect(int port)
+        {
+            Invoke(() =>
+            {
+                Get<TextBox>("serverTextBox").Text = "127.0.0.1";
+                Get<TextBox>("portTextBox").Text = port.ToString();
+            });
+            Click("pictureBoxConnect");
+        }
+
+        public bool Connected()
+        {
+            return Invoke(() => Get<ToolBarButton>("buttonConnected").Visible && !Get<ToolBarButton>("buttonDisconnected").Visible);
+        }
+
+        public string[] Playlist()
+        {
+            return Invoke(() => Get<ListBox>("playlistBox").Items.Cast<object>().Select(o => o.ToString()).ToArray());
+        }
+
         public static RemoteApp Start()
         {
             RemoteApp app = new RemoteApp();

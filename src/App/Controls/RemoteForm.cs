@@ -2379,6 +2379,8 @@ namespace App.Controls
             string functionName = "4";
             try
             {
+                // Dropping the older line in OnLineReceived clears the selection and raises this event.
+                if (messageList.SelectedItem == null) return;
                 string[] data = messageList.SelectedItem.ToString().Split('@');
                 switch ((int)SharedCaches.Index[data[0]])
                 {
@@ -3258,13 +3260,15 @@ namespace App.Controls
 
             try
             {
-                messageList.Items.Add((object)lineBuffer.ToString());
-
-                messageList.SelectedIndex = messageList.Items.Count-1 ;
-                if (messageList.Items.Count >= 2)
+                // The older line goes first: under Mono, removing it while the new one is selected
+                // raises SelectedIndexChanged again with the removed line.
+                if (messageList.Items.Count >= 1)
                 {
                     messageList.Items.RemoveAt(0);
                 }
+                messageList.Items.Add((object)lineBuffer.ToString());
+
+                messageList.SelectedIndex = messageList.Items.Count-1 ;
             }
             catch (Exception ex)
             {
@@ -3369,7 +3373,7 @@ namespace App.Controls
             try
             {
                 bool sent = false;
-                StreamReader reader = new StreamReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\ZeramaLog.txt");
+                StreamReader reader = new StreamReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\TortavoLog.txt");
                 while (reader.Peek() >= 0)
                 {
                     SendCommand("log@" + reader.ReadLine() + "\r");
@@ -3378,7 +3382,7 @@ namespace App.Controls
                 reader.Close();
                 if (sent)
                 {
-                    File.Delete(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\ZeramaLog.txt");
+                    File.Delete(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\TortavoLog.txt");
                 }
             }
             catch (FileNotFoundException)

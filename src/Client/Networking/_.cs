@@ -394,6 +394,10 @@ namespace Client.Networking
             catch (ObjectDisposedException)
             {              
             }
+            catch (SocketException soe) when (soe.SocketErrorCode == SocketError.Interrupted)
+            {
+                // Under Mono a receive still pending when Close2 closes the socket ends this way.
+            }
             catch (System.NullReferenceException)
             {
                 Close2();    
