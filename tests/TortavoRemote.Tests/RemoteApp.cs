@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -20,6 +21,7 @@ namespace TortavoRemote.Tests
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
         public static readonly string Dir = Path.GetDirectoryName(typeof(RemoteForm).Assembly.Location);
         public RemoteForm Form;
+        private MediaServer.Server server;
         private Thread thread;
 
         /// <summary>Removes every file the program keeps beside itself, then writes the given ones.</summary>
@@ -67,6 +69,18 @@ namespace TortavoRemote.Tests
             return Invoke(() => Get<ListBox>("playlistBox").Items.Cast<object>().Select(o => o.ToString()).ToArray());
         }
 
+        /// <summary>Starts the stand-in and the remote, connects and opens Now Playing with the stand-in's playlist.</summary>
+        public static RemoteApp StartConnected(out MediaServer.Server server)
+        {
+            server = StartServer(out int port);
+            RemoteApp app = Start();
+            app.server = server;
+            app.Connect(port);
+            WaitFor(() => app.Connected() && app.Playlist().Length == 3);
+            app.ToolBarButton("buttonNowPlaying");
+            return app;
+        }
+
         public static RemoteApp Start()
         {
             RemoteApp app = new RemoteApp();
@@ -102,7 +116,7 @@ namespace TortavoRemote.Tests
 
         public T Get<T>(string field)
         {
-            return (T)typeof(RemoteForm).GetField(field, Members).GetValue(Form);
+            return Field<T>(Form, field);
         }
 
         public void Set(string field, object value)
@@ -113,7 +127,36 @@ namespace TortavoRemote.Tests
         /// <summary>Raises a control's Click as a tap would, on the UI thread, without waiting.</summary>
         public void Click(string control)
         {
-            Form.BeginInvoke((Action)(() => Raise(Get<object>(control), "OnClick", EventArgs.Empty)));
+            Click(Get<Control>(control), control);
+        }
+
+        public void Click(Control control, string name = "the control")
+        {
+            Assert.True(Invoke(() => control.Enabled), name + " is enabled");
+            Post(() => Raise(control, "OnClick", EventArgs.Empty));
+        }
+
+        /// <summary>Runs the call on the UI thread without waiting, for calls that open a modal box.</summary>
+        public void Post(Action call)
+        {
+            Form.BeginInvoke(call);
+        }
+
+        /// <summary>Presses a control at x, drags to toX and lets go.</summary>
+        public void Drag(string control, int x, int toX)
+        {
+            Invoke(() =>
+            {
+                Control c = Get<Control>(control);
+                Raise(c, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0));
+                Raise(c, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, toX, 5, 0));
+                Raise(c, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, toX, 5, 0));
+            });
+        }
+
+        public void Select(int row)
+        {
+            Invoke(() => Get<ListBox>("playlistBox").SelectedIndex = row);
         }
 
         public void Menu(string item)
@@ -123,49 +166,101 @@ namespace TortavoRemote.Tests
 
         public void ToolBarButton(string button)
         {
-            Form.BeginInvoke((Action)(() =>
-            {
-                ToolBar toolBar = Get<ToolBar>("toolBar");
-                Raise(toolBar, "OnButtonClick", new ToolBarButtonClickEventArgs(Get<ToolBarButton>(button)));
-            }));
+            Assert.True(Invoke(() => Get<ToolBarButton>(button).Visible && Get<ToolBarButton>(button).Enabled), button + " can be pressed");
+            Form.BeginInvoke((Action)(() => Raise(Get<ToolBar>("toolBar"), "OnButtonClick", new ToolBarButtonClickEventArgs(Get<ToolBarButton>(button)))));
         }
 
         public static void Raise(object target, string method, params object[] args)
         {
-            target.GetType().GetMethod(method, Members, null, args.Select(a => a.GetType() == typeof(EventArgs) ? typeof(EventArgs) : a.GetType()).ToArray(), null)
+            target.GetType().GetMethod(method, Members, null, args.Select(a => a.GetType()).ToArray(), null)
                 .Invoke(target, args);
         }
 
         /// <summary>Waits for a modal form of type T, hands it to the check on the UI thread and closes it with the result.</summary>
         public void Modal<T>(Action<T> check, DialogResult result = DialogResult.OK) where T : System.Windows.Forms.Form
         {
-            Modal(f => f is T, f => check((T)f), result);
+            T dialog = Dialog<T>();
+            Invoke(() => check(dialog));
+            Close(dialog, result);
         }
 
         /// <summary>Waits for a message box, closes it with the result and returns its text.</summary>
         public string MessageBox(DialogResult result = DialogResult.OK)
         {
-            string text = null;
-            Modal(f => f.GetType().Name == "MessageBoxForm", box => text = (string)box.GetType().GetField("msgbox_text", Members).GetValue(box), result);
+            System.Windows.Forms.Form box = Dialog<System.Windows.Forms.Form>(IsMessageBox);
+            string text = Invoke(() => (string)box.GetType().GetField("msgbox_text", Members).GetValue(box));
+            Close(box, result);
             return text;
         }
 
-        private void Modal(Func<System.Windows.Forms.Form, bool> match, Action<System.Windows.Forms.Form> check, DialogResult result)
+        /// <summary>Closes every message box that comes up until none has for half a second, and returns their texts.</summary>
+        public List<string> Settle()
         {
-            System.Windows.Forms.Form dialog = null;
-            WaitFor(() => (dialog = Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Visible && match(f))) != null);
-            Invoke(() =>
+            List<string> texts = new List<string>();
+            DateTime quiet = DateTime.Now.AddMilliseconds(500);
+            while (DateTime.Now < quiet)
             {
-                check(dialog);
-                dialog.DialogResult = result;
-            });
-            WaitFor(() => !Application.OpenForms.Cast<System.Windows.Forms.Form>().Contains(dialog));
+                if (Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Visible && IsMessageBox(f)))
+                {
+                    texts.Add(MessageBox());
+                    quiet = DateTime.Now.AddMilliseconds(500);
+                }
+                Thread.Sleep(50);
+            }
+            return texts;
+        }
+
+        private static bool IsMessageBox(System.Windows.Forms.Form form)
+        {
+            return form.GetType().Name == "MessageBoxForm";
+        }
+
+        public T Dialog<T>(Func<T, bool> match = null) where T : System.Windows.Forms.Form
+        {
+            T dialog = null;
+            WaitFor(() => (dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f != Form && (match == null || match(f)))) != null);
+            return dialog;
+        }
+
+        /// <summary>Closes a dialog with the result; boxes its closing raises are closed and their texts returned.</summary>
+        public List<string> Close(System.Windows.Forms.Form dialog, DialogResult result = DialogResult.OK)
+        {
+            List<string> texts = new List<string>();
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (Application.OpenForms.Cast<System.Windows.Forms.Form>().Contains(dialog))
+            {
+                Assert.True(DateTime.Now < end, "the dialog closed");
+                dialog.BeginInvoke((Action)(() => dialog.DialogResult = result));
+                if (!IsMessageBox(dialog))
+                    texts.AddRange(Settle());
+                Thread.Sleep(50);
+            }
+            return texts;
+        }
+
+        /// <summary>A private field of any object: a control on a dialog, say.</summary>
+        public static T Field<T>(object owner, string field)
+        {
+            return (T)owner.GetType().GetField(field, Members).GetValue(owner);
         }
 
         public void Dispose()
         {
             Form.BeginInvoke((Action)Form.Close);
-            thread.Join(10000);
+            // A box the closing raises, or a dialog a failed test left open, keeps the remote from
+            // closing: they are closed, and the remote again. Once it has closed, Mono can leave the message loop of a remote that had opened the
+            // playlist manager running; that thread is left to end with the run.
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!thread.Join(200) && !Form.IsDisposed)
+            {
+                List<System.Windows.Forms.Form> dialogs = Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f != Form && f.Visible).ToList();
+                foreach (System.Windows.Forms.Form dialog in dialogs)
+                    dialog.BeginInvoke((Action)(() => dialog.DialogResult = DialogResult.Cancel));
+                if (dialogs.Count == 0)
+                    Form.BeginInvoke((Action)Form.Close);
+                Assert.True(DateTime.Now < end, "the remote closed; open: " + string.Join(", ", Application.OpenForms.Cast<System.Windows.Forms.Form>().Select(f => f.GetType().Name + " " + f.Text)));
+            }
+            server?.Stop();
         }
     }
 }

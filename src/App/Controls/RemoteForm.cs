@@ -1033,6 +1033,8 @@ namespace App.Controls
             playlistBox = new ListBox();
             controlPanel = new Panel();
             pictureBoxPause = new PictureBox();
+            pictureBoxSlider = new PictureBox();
+            pictureBoxSliderBackground = new PictureBox();
             marqueeLabel = new ScrollingLabel();
             pictureBoxMute = new PictureBox();
             pictureBoxVolume = new PictureBox();
@@ -1324,6 +1326,8 @@ namespace App.Controls
             playlistBox.Bounds = new System.Drawing.Rectangle(0, 70, 240, 198);
             playlistBox.SelectedIndexChanged+=new EventHandler(PlaylistBox_SelectedIndexChanged);
             controlPanel.BackColor = System.Drawing.Color.White;
+            pictureBoxSlider.Parent = controlPanel;
+            pictureBoxSliderBackground.Parent = controlPanel;
             pictureBoxPause.Parent = controlPanel;
             marqueeLabel.Parent = controlPanel;
             pictureBoxMute.Parent = controlPanel;
@@ -1337,6 +1341,10 @@ namespace App.Controls
             controlPanel.Bounds = new System.Drawing.Rectangle(0, 22, 240, 50);
             pictureBoxPause.Image = (Image)resources.GetObject("pictureBoxPause.Image");
             pictureBoxPause.Bounds = new System.Drawing.Rectangle(40, 28, 20, 20);
+            pictureBoxSlider.Image = (Image)resources.GetObject("p_Slider.Image");
+            pictureBoxSlider.Bounds = new System.Drawing.Rectangle(48, 10, 16, 12);
+            pictureBoxSliderBackground.Image = (Image)resources.GetObject("p_Slider_BG.Image");
+            pictureBoxSliderBackground.Bounds = new System.Drawing.Rectangle(48, 12, 190, 10);
             pictureBoxMute.Image = (Image)resources.GetObject("pictureBoxMute.Image");
             pictureBoxMute.Bounds = new System.Drawing.Rectangle(218, 28, 20, 20);
             pictureBoxVolume.Image = (Image)resources.GetObject("pictureBoxVolume.Image");
@@ -1508,6 +1516,12 @@ namespace App.Controls
             pictureBoxVolumeBase.MouseUp += new MouseEventHandler(VolumeBase_MouseUp);
             pictureBoxVolumeBase.MouseDown += new MouseEventHandler(VolumeBase_MouseDown);
             pictureBoxVolumeBase.MouseMove += new MouseEventHandler(VolumeBase_MouseMove);
+            pictureBoxSlider.MouseDown += new MouseEventHandler(Slider_MouseDown);
+            pictureBoxSlider.MouseMove += new MouseEventHandler(Slider_MouseMove);
+            pictureBoxSlider.MouseUp += new MouseEventHandler(Slider_MouseUp);
+            pictureBoxSliderBackground.MouseDown += new MouseEventHandler(SliderBackground_MouseDown);
+            pictureBoxSliderBackground.MouseMove += new MouseEventHandler(SliderBackground_MouseMove);
+            pictureBoxSliderBackground.MouseUp += new MouseEventHandler(SliderBackground_MouseUp);
             pictureBoxPlay.Click += new EventHandler(Play_Click);
             pictureBoxPlay.MouseUp += new MouseEventHandler(Play_MouseUp);
             pictureBoxPlay.MouseDown += new MouseEventHandler(Play_MouseDown);
