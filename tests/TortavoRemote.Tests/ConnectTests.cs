@@ -25,7 +25,7 @@ namespace TortavoRemote.Tests
                 app.Click("pictureBoxDisconnect");
                 RemoteApp.WaitFor(() => !app.Connected());
                 Assert.True(app.Invoke(() => app.Get<PictureBox>("pictureBoxConnect").Enabled));
-                Assert.False(File.Exists(Path.Combine(RemoteApp.Dir, "TortavoLog.txt")), "no failure on disconnecting");
+                Assert.Empty(app.Settle());
             }
             server.Stop();
         }

@@ -316,6 +316,13 @@ namespace Client.Networking
 					{OnSend(this, oe);}
                  
 			}
+			catch(ObjectDisposedException ex)
+			{
+				// A file's bytes can all come, and Close2 close the socket, before its "sendfile" is
+				// done; the object's name alone is what RemoteForm.OnSocketError passes over.
+				SendError("Send : " + ex.ObjectName);
+				Close2();
+			}
 			catch(Exception ex)
 			{
 				SendError("Send : " + ex.Message);
