@@ -18,7 +18,7 @@ namespace MediaServer
     {
         private class Media
         {
-            public string Id, Title;
+            public string Title;
             public int Duration;
         }
 
@@ -45,7 +45,7 @@ namespace MediaServer
             this.folder = folder;
             catalogue.Load(catalogueFile);
             foreach (XmlElement e in catalogue.SelectNodes("//track|//video|//radio"))
-                media[e.GetAttribute("id")] = new Media { Id = e.GetAttribute("id"), Title = e.GetAttribute("name"), Duration = int.Parse(e.GetAttribute("duration")) };
+                media[e.GetAttribute("id")] = new Media { Title = e.GetAttribute("name"), Duration = int.Parse(e.GetAttribute("duration")) };
             foreach (XmlElement list in catalogue.SelectNodes("/catalogue/playlist"))
             {
                 string name = list.GetAttribute("name");

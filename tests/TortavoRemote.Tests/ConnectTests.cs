@@ -13,11 +13,8 @@ namespace TortavoRemote.Tests
         public void ConnectListsTheServersPlaylistAndDisconnectGoesBack()
         {
             RemoteApp.Files();
-            MediaServer.Server server = RemoteApp.StartServer(out int port);
-            using (RemoteApp app = RemoteApp.Start())
+            using (RemoteApp app = RemoteApp.StartConnected(out MediaServer.Server server))
             {
-                app.Connect(port);
-                RemoteApp.WaitFor(() => app.Connected() && app.Playlist().Length == 3);
                 Assert.Equal(server.Titles, app.Playlist());
                 Assert.Equal(new[] { "connect-syncplaylist@", "shuffle@False", "loop@False" }, server.Received.Where(c => !c.StartsWith("sendfile")).Take(3));
                 Assert.Equal("Default", app.Invoke(() => app.Get<App.Controls.ImageLabel>("playlistLabel").Text));
@@ -27,7 +24,6 @@ namespace TortavoRemote.Tests
                 Assert.True(app.Invoke(() => app.Get<PictureBox>("pictureBoxConnect").Enabled));
                 Assert.Empty(app.Settle());
             }
-            server.Stop();
         }
 
         [Fact]

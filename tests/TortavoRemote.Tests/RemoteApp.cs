@@ -33,9 +33,9 @@ namespace TortavoRemote.Tests
                 File.WriteAllText(Path.Combine(Dir, nameAndText[i]), nameAndText[i + 1]);
         }
 
-        public static string Settings(string server, string port, bool connect = false)
+        public static string Settings(string server, string port)
         {
-            return "<Config><Tortavo ServerName=\"" + server + "\" Port=\"" + port + "\" RegCode=\"\" Loop=\"False\" Shuffle=\"False\" Marquee=\"True\" Connect=\"" + connect + "\" /></Config>";
+            return "<Config><Tortavo ServerName=\"" + server + "\" Port=\"" + port + "\" RegCode=\"\" Loop=\"False\" Shuffle=\"False\" Marquee=\"True\" Connect=\"False\" /></Config>";
         }
 
         /// <summary>Starts the media-server stand-in on a free loopback port, with a folder of its own.</summary>
