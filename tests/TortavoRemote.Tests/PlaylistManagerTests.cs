@@ -35,10 +35,10 @@ namespace TortavoRemote.Tests
         }
 
         [Fact]
-        public void UnregisteredTheManagerListsThePlaylistsButRefusesToEditThem()
+        public void UnregisteredTheManagerSelectsAPlaylistButRefusesToEditThem()
         {
             RemoteApp.Files();
-            using (RemoteApp app = RemoteApp.StartConnected(out MediaServer.Server server))
+            using (RemoteApp app = RemoteApp.StartConnected(out MediaServer.Server server, "pl_add@Party"))
             {
                 RemoteApp.WaitFor(() => File.Exists(Path.Combine(RemoteApp.Dir, "playlist.xml")));
                 app.Invoke(() =>
@@ -49,17 +49,24 @@ namespace TortavoRemote.Tests
                 app.Menu("menuItemManagePlaylist");
                 Assert.StartsWith("To select a different playlist", app.MessageBox());
                 PlaylistForm form = app.Dialog<PlaylistForm>();
-                Assert.Equal(new[] { "Default" }, app.Invoke(() => RemoteApp.Field<TreeView>(form, "DataTreeView").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+                Assert.Equal(new[] { "Default", "Party" }, app.Invoke(() => RemoteApp.Field<TreeView>(form, "DataTreeView").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
                 app.Click(RemoteApp.Field<Button>(form, "NewButton"));
-                Assert.Contains(form.unregisteredMessage, app.Settle());
-                SelectPlaylist(app, form, "Default");
+                Assert.Equal(new[] { form.unregisteredMessage }, app.Settle());
+                // Moving to the list leaves nothing to commit, so it brings no box.
+                Assert.Empty(SelectPlaylist(app, form, "Default"));
                 app.Click(RemoteApp.Field<Button>(form, "RenameButton"));
-                Assert.Contains(form.unregisteredMessage, app.Settle());
-                SelectPlaylist(app, form, "Default");
+                Assert.Equal(new[] { form.unregisteredMessage }, app.Settle());
                 app.Click(RemoteApp.Field<Button>(form, "DeleteButton"));
-                Assert.Contains(form.unregisteredMessage, app.Settle());
-                app.Close(form);
-                Assert.DoesNotContain(server.Received, c => c.StartsWith("pl_"));
+                Assert.Equal(new[] { form.unregisteredMessage }, app.Settle());
+                Assert.Empty(SelectPlaylist(app, form, "Party"));
+                Assert.Empty(app.Close(form));
+                RemoteApp.WaitFor(() => server.CurrentPlaylist == "Party" && app.Playlist().Length == 0);
+                Assert.Equal(new[] { "pl_add@Party", "pl_select@Party" }, server.Received.Where(c => c.StartsWith("pl_")));
+                app.Invoke(() =>
+                {
+                    Assert.Equal("Party", app.Get<ImageLabel>("playlistLabel").Text);
+                    Assert.Equal("Party", app.Get<ImageLabel>("libraryPlaylistLabel").Text);
+                });
 
                 app.Menu("menuItemAddMusic");
                 RemoteApp.WaitFor(() => app.Invoke(() => app.Form.Controls[0] == app.Get<Panel>("libraryPanel")));

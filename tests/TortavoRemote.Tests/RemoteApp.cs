@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using App.Controls;
@@ -69,10 +71,17 @@ namespace TortavoRemote.Tests
             return Invoke(() => Get<ListBox>("playlistBox").Items.Cast<object>().Select(o => o.ToString()).ToArray());
         }
 
-        /// <summary>Starts the stand-in and the remote, connects and opens Now Playing with the stand-in's playlist.</summary>
-        public static RemoteApp StartConnected(out MediaServer.Server server)
+        /// <summary>Starts the stand-in, gives it the commands on a connection of its own, then starts the remote, connects and opens Now Playing with the stand-in's playlist.</summary>
+        public static RemoteApp StartConnected(out MediaServer.Server server, params string[] commands)
         {
             server = StartServer(out int port);
+            using (TcpClient client = new TcpClient("127.0.0.1", port))
+            {
+                byte[] bytes = Encoding.ASCII.GetBytes(string.Concat(commands.Select(c => c + "\r")));
+                client.GetStream().Write(bytes, 0, bytes.Length);
+                MediaServer.Server given = server;
+                WaitFor(() => given.Received.Count == commands.Length);
+            }
             RemoteApp app = Start();
             app.server = server;
             app.Connect(port);

@@ -476,6 +476,7 @@ namespace App.Controls
 		private void OnFormLoad(object sender, System.EventArgs e)
 		{
 			LoadData();
+			ActiveControl = DataTreeView;
 			// Unregistered users cannot edit, so they get a one-time hint that selecting an entry
 			// is still allowed.
 			if (startEvent==true && registrationKey!=Encoding.ASCII.GetString(meta, 0, meta.Length))
