@@ -210,6 +210,10 @@ namespace App.Controls
         /// </summary>
         protected override void Dispose( bool disposing )
         {
+            if( disposing && playlistForm != null )
+            {
+                playlistForm.Dispose();
+            }
             base.Dispose( disposing );
         }
         #region Windows Form Designer generated code
