@@ -52,7 +52,7 @@ namespace TortavoRemote.Tests
                 Assert.Equal(new[] { "Default", "Party" }, app.Invoke(() => RemoteApp.Field<TreeView>(form, "DataTreeView").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
                 app.Click(RemoteApp.Field<Button>(form, "NewButton"));
                 Assert.Equal(new[] { form.unregisteredMessage }, app.Settle());
-                // Moving to the list leaves nothing to commit, so it brings no box.
+                // The manager opens with the focus on its list, so moving to it brings no box.
                 Assert.Empty(SelectPlaylist(app, form, "Default"));
                 app.Click(RemoteApp.Field<Button>(form, "RenameButton"));
                 Assert.Equal(new[] { form.unregisteredMessage }, app.Settle());
