@@ -128,6 +128,15 @@ namespace TortavoRemote.Tests
                 Assert.Equal(app.Form.radioNagMessage, app.MessageBox());
                 Assert.Equal(7, app.Playlist().Length);
                 Assert.Equal(4, server.Received.Count(c => c.StartsWith("add@")));
+
+                // A track whose id is a file path is a track all the same, not an album to open.
+                Select(app, tree, "Music\\Marble Hall");
+                TreeNode colonnade = Node(app, tree, "Music\\Marble Hall\\Echoes\\Colonnade");
+                app.Post(() => tree.SelectedNode = colonnade);
+                Assert.Empty(app.Settle());
+                app.Click("pictureBoxAddTo");
+                RemoteApp.WaitFor(() => server.Titles.Count == 8);
+                Assert.Equal("add@D:\\Media\\Marble Hall\\Colonnade.mp3", server.Received.Last());
             }
         }
 

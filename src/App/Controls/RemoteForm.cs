@@ -2549,7 +2549,7 @@ namespace App.Controls
                 Cursor.Current = Cursors.WaitCursor;
 
                 TreeNode selected = libraryTree.SelectedNode;
-                if (selected.Tag != null && selected.Tag.ToString().Length > 10)
+                if (selected.Tag != null && selected.Tag.ToString().StartsWith("<albums>"))
                 {
                     libraryTree.BeginUpdate();
                     TreeNode child = new TreeNode();
