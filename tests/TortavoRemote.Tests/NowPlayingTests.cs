@@ -69,6 +69,12 @@ namespace TortavoRemote.Tests
             RemoteApp.Files();
             using (RemoteApp app = RemoteApp.StartConnected(out MediaServer.Server server))
             {
+                // Loop lets Next go on from the last row, but Move Down has nowhere to go.
+                app.Menu("menuItemLoop");
+                RemoteApp.WaitFor(() => app.Invoke(() => app.Get<MenuItem>("menuItemLoop").Checked));
+                app.Select(2);
+                Assert.False(app.Invoke(() => app.Get<ToolBarButton>("buttonMoveDown").Enabled));
+
                 app.Select(1);
                 app.ToolBarButton("buttonMoveUp");
                 RemoteApp.WaitFor(() => server.Received.Contains("up@1"));
@@ -97,12 +103,12 @@ namespace TortavoRemote.Tests
             RemoteApp.Files();
             using (RemoteApp app = RemoteApp.StartConnected(out MediaServer.Server server))
             {
-                app.Menu("menuItemLoop");
-                RemoteApp.WaitFor(() => app.Invoke(() => app.Get<MenuItem>("menuItemLoop").Checked));
-                app.Select(2);
+                // Another remote takes the last row off, so this one's second row is the server's last.
+                app.Tell("remove@2");
+                app.Select(1);
                 app.ToolBarButton("buttonMoveDown");
                 Assert.Contains("out of sync", app.MessageBox(DialogResult.Yes));
-                RemoteApp.WaitFor(() => server.Received.Contains("syncplaylist@") && app.Playlist().Length == 3);
+                RemoteApp.WaitFor(() => server.Received.Contains("syncplaylist@") && app.Playlist().Length == 2);
                 Assert.Equal(server.Titles, app.Playlist());
             }
         }

@@ -24,6 +24,7 @@ namespace TortavoRemote.Tests
         public static readonly string Dir = Path.GetDirectoryName(typeof(RemoteForm).Assembly.Location);
         public RemoteForm Form;
         private MediaServer.Server server;
+        private int port;
         private Thread thread;
 
         /// <summary>Removes every file the program keeps beside itself, then writes the given ones.</summary>
@@ -71,23 +72,34 @@ namespace TortavoRemote.Tests
             return Invoke(() => Get<ListBox>("playlistBox").Items.Cast<object>().Select(o => o.ToString()).ToArray());
         }
 
-        /// <summary>Starts the stand-in, gives it the commands on a connection of its own, then starts the remote, connects and opens Now Playing with the stand-in's playlist.</summary>
         public static RemoteApp StartConnected(out MediaServer.Server server, params string[] commands)
         {
+            return StartConnected(out server, port => port, commands);
+        }
+
+        /// <summary>Starts the stand-in and the remote, tells the stand-in the commands, then connects to the port route gives for the stand-in's and opens Now Playing with the stand-in's playlist.</summary>
+        public static RemoteApp StartConnected(out MediaServer.Server server, Func<int, int> route, params string[] commands)
+        {
             server = StartServer(out int port);
+            RemoteApp app = Start();
+            app.server = server;
+            app.port = port;
+            app.Tell(commands);
+            app.Connect(route(port));
+            WaitFor(() => app.Connected() && app.Playlist().Length == 3);
+            app.ToolBarButton("buttonNowPlaying");
+            return app;
+        }
+
+        /// <summary>Gives the stand-in the commands on a connection of its own, as another remote would.</summary>
+        public void Tell(params string[] commands)
+        {
             using (TcpClient client = new TcpClient("127.0.0.1", port))
             {
                 byte[] bytes = Encoding.ASCII.GetBytes(string.Concat(commands.Select(c => c + "\r")));
                 client.GetStream().Write(bytes, 0, bytes.Length);
-                MediaServer.Server given = server;
-                WaitFor(() => given.Received.Count == commands.Length);
+                WaitFor(() => commands.All(server.Received.Contains));
             }
-            RemoteApp app = Start();
-            app.server = server;
-            app.Connect(port);
-            WaitFor(() => app.Connected() && app.Playlist().Length == 3);
-            app.ToolBarButton("buttonNowPlaying");
-            return app;
         }
 
         public static RemoteApp Start()

@@ -2143,7 +2143,7 @@ namespace App.Controls
                 }
                 else
                 {
-                    buttonMoveDown.Enabled = true;
+                    buttonMoveDown.Enabled = selected < playlistBox.Items.Count - 1;
                     pictureBoxNext.Image = controlImages.Images[6];
                     canNext = true;
                 }
@@ -2853,7 +2853,7 @@ namespace App.Controls
                 {
                     if (SendCommand("up@" + selected))
                     {
-                        playlistBox.Items.Remove(item);
+                        playlistBox.Items.RemoveAt(selected);
                         playlistBox.Items.Insert(selected - 1, item);
                         playlistBox.SelectedIndex = selected-1;
                     }
@@ -2875,7 +2875,7 @@ namespace App.Controls
                 {
                     if (SendCommand("down@" + selected))
                     {
-                        playlistBox.Items.Remove(item);
+                        playlistBox.Items.RemoveAt(selected);
                         playlistBox.Items.Insert(selected + 1, item);
                         playlistBox.SelectedIndex = selected+1;
                     }
