@@ -56,7 +56,8 @@ namespace TortavoRemote.Tests
         public void CreateLibraryShowsProgressAndDownloadsTheLibraryBesideTheProgram()
         {
             RemoteApp.Files();
-            using (RemoteApp app = RemoteApp.StartConnected(out MediaServer.Server server))
+            // Every answer comes in two reads, the file headers too.
+            using (RemoteApp app = RemoteApp.StartConnected(out MediaServer.Server server, RemoteApp.Splitter))
             {
                 List<string> status = Record(app, "createStatusLabel");
                 Assert.False(app.Invoke(() => app.Get<PictureBox>("pictureBoxLoad").Enabled));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -100,6 +101,50 @@ namespace TortavoRemote.Tests
                 client.GetStream().Write(bytes, 0, bytes.Length);
                 WaitFor(() => commands.All(server.Received.Contains));
             }
+        }
+
+        /// <summary>Passes every connection on to the port, the answers in two pieces a read as a slow network can bring them, and returns the port it listens on.</summary>
+        public static int Splitter(int port)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Thread accept = new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient remote = listener.AcceptTcpClient();
+                    TcpClient server = new TcpClient("127.0.0.1", port);
+                    Pass(remote.GetStream(), server.GetStream(), false);
+                    Pass(server.GetStream(), remote.GetStream(), true);
+                }
+            });
+            accept.IsBackground = true;
+            accept.Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        private static void Pass(NetworkStream from, NetworkStream to, bool split)
+        {
+            Thread pass = new Thread(() =>
+            {
+                byte[] buffer = new byte[4096];
+                int read;
+                try
+                {
+                    while ((read = from.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        int half = split ? read / 2 : read;
+                        to.Write(buffer, 0, half);
+                        Thread.Sleep(50);
+                        to.Write(buffer, half, read - half);
+                    }
+                }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+                to.Close();
+            });
+            pass.IsBackground = true;
+            pass.Start();
         }
 
         public static RemoteApp Start()

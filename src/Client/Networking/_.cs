@@ -378,8 +378,8 @@ namespace Client.Networking
                             // recieved file headerCMD, request header, Set filetransfer to true.
                             receiveBuffer.Append(Encoding.UTF8.GetString(SockRes.buffer, 0, bytesRead));
 
-                            // OnReceive is raised only when the buffered text is not a file
-                            // header.
+                            // OnReceive is raised only when the buffered text has ended in "\r"
+                            // and is not a file header.
                             if (!HandleReceiveCommand())
                             {
                                 // Raise receive data event so caller can read the received data. 
@@ -435,14 +435,19 @@ namespace Client.Networking
 
         /// <summary>
         /// Expects a reply of the form "tag@length@name". It returns true when the tag is a file or
-        /// image header, after clearing the buffer and starting the download. A header that arrives
-        /// split over several reads is not recognized until it is complete.
+        /// image header, after clearing the buffer and starting the download, and while no "\r" has
+        /// come, so a header that arrives split over several reads is read once it is complete.
         /// </summary>
         private bool HandleReceiveCommand()
         {
             try
             {
                 string fullCommand = receiveBuffer.ToString();
+                // Until its "\r" has come, a reply stays in the buffer for the next read to complete.
+                if (fullCommand.IndexOf('\r') < 0)
+                {
+                    return true;
+                }
                 string SDCBcommand = "incomingheader";
                 string SDCBimage = "incomingImageheader";
 
