@@ -31,7 +31,7 @@ namespace App.Controls
         }// Constructor.
 
         private Control _control;
-        private Queue _requests = new Queue();
+        private Queue _requests = Queue.Synchronized(new Queue());
 
 
         public void PostCall(ArgsHandler invoker, params object[] arguments)

@@ -179,6 +179,7 @@ namespace Client.Networking
 		{
 			// Save end point of remote device.			
 			RemoteEP = serverEP;
+			IP = GetLocalIP();
 			
 			//AsyncState object can be used to store our socket info, we may need it later.
 			AsyncCallback callback = new AsyncCallback(connectCallback);
@@ -535,9 +536,9 @@ namespace Client.Networking
                     fileTransfer = false;
                 }
                 
-                if (socket != null && socket.Connected)
+                if (socket != null)
                 {
-                    socket.Shutdown(SocketShutdown.Both);
+                    if (socket.Connected) socket.Shutdown(SocketShutdown.Both);
                     socket.Close();
                 }
             }
@@ -612,6 +613,7 @@ namespace Client.Networking
             {
                 System.Windows.Forms.MessageBox.Show("fix me : " + stre.Message);
                 SendError("Close dispose: " + stre.Message);
+                Close2();
             }
         }
 
