@@ -1491,7 +1491,6 @@ namespace App.Controls
             libraryPlaylistLabel.ImageButtonDown = dropDownImages.Images[0];
             libraryPlaylistLabel.ImageButtonUp = dropDownImages.Images[1];
             libraryPlaylistLabel.ContextMenu = playlistSelectMenu;
-            libraryPlaylistLabel.ImageClicked += new EventHandler(LibraryPlaylistLabel_ImageClicked);
 
             refreshLink.ImageClicked += new EventHandler(RefreshAddress_Click);
 
@@ -3627,15 +3626,15 @@ namespace App.Controls
         } 
         private void MarqueeOff_Click( object sender, EventArgs e ) 
         { 
-            menuItemMarqueeOn.Checked = !menuItemMarqueeOn.Checked;
-            menuItemMarqueeOff.Checked = !menuItemMarqueeOff.Checked; 
+            menuItemMarqueeOn.Checked = false;
+            menuItemMarqueeOff.Checked = true; 
             marqueeLabel.SetScrolling(false);
             SaveSettings();
         } 
         private void MarqueeOn_Click( object sender, EventArgs e ) 
         { 
-            menuItemMarqueeOn.Checked = !menuItemMarqueeOn.Checked;
-            menuItemMarqueeOff.Checked = !menuItemMarqueeOn.Checked;
+            menuItemMarqueeOn.Checked = true;
+            menuItemMarqueeOff.Checked = false;
             marqueeLabel.SetScrolling(true);
             SaveSettings();
         } 

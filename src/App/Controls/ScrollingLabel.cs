@@ -56,6 +56,7 @@ namespace App.Controls
             set
             {
                 _backColor = value;
+                base.BackColor = value;
                 Invalidate();
             }
 
@@ -120,6 +121,17 @@ namespace App.Controls
         {
             scrollTimer.Enabled = enabled;
         }// Turns the timer on or off.
+
+        // Stops the timer with the control.
+        //
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                scrollTimer.Dispose();
+            }
+            base.Dispose(disposing);
+        }// Stops the timer with the control.
 
         // Resets the scrolling text when the value of the ctrl text changes.
         //

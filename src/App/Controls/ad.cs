@@ -404,7 +404,7 @@ namespace App.Controls
             }
             finally
             {
-                XmlTree_r.Close();
+                if (XmlTree_r != null) XmlTree_r.Close();
                 XmlTree_r = null;
             }
 		}
