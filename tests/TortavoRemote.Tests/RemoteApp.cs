@@ -135,7 +135,7 @@ namespace TortavoRemote.Tests
                     {
                         int half = split ? read / 2 : read;
                         to.Write(buffer, 0, half);
-                        Thread.Sleep(50);
+                        if (split) Thread.Sleep(50);
                         to.Write(buffer, half, read - half);
                     }
                 }
