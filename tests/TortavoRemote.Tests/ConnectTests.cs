@@ -16,6 +16,7 @@ namespace TortavoRemote.Tests
             using (RemoteApp app = RemoteApp.StartConnected(out MediaServer.Server server))
             {
                 Assert.Equal(server.Titles, app.Playlist());
+                RemoteApp.WaitFor(() => server.Received.Contains("loop@False"));
                 Assert.Equal(new[] { "connect-syncplaylist@", "shuffle@False", "loop@False" }, server.Received.Where(c => !c.StartsWith("sendfile")).Take(3));
                 Assert.Equal("Default", app.Invoke(() => app.Get<App.Controls.ImageLabel>("playlistLabel").Text));
 

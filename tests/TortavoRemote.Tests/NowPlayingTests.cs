@@ -82,14 +82,15 @@ namespace TortavoRemote.Tests
                 Assert.Equal(0, app.Invoke(() => app.Get<ListBox>("playlistBox").SelectedIndex));
                 app.ToolBarButton("buttonMoveDown");
                 RemoteApp.WaitFor(() => server.Received.Contains("down@0"));
+                // Another remote takes the last row off, and only the server's answer to Refresh can show that.
+                app.Tell("remove@2");
                 app.Menu("menuItemRefresh");
-                RemoteApp.WaitFor(() => server.Received.Contains("syncplaylist@"));
-                RemoteApp.WaitFor(() => app.Playlist().SequenceEqual(new[] { "Morning Tide", "Bellows", "Needles" }));
+                RemoteApp.WaitFor(() => app.Playlist().SequenceEqual(new[] { "Morning Tide", "Bellows" }));
                 Assert.Equal(server.Titles, app.Playlist());
 
-                app.Select(2);
+                app.Select(1);
                 app.ToolBarButton("buttonDelete");
-                RemoteApp.WaitFor(() => server.Titles.Count == 2);
+                RemoteApp.WaitFor(() => server.Titles.Count == 1);
                 Assert.Equal(server.Titles, app.Playlist());
                 app.Menu("menuItemClearAll");
                 RemoteApp.WaitFor(() => server.Titles.Count == 0);
